@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Joy : UnityEngine.MonoBehaviour
+{
+	public UnityEngine.Vector2 position;
+}

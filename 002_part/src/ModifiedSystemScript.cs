@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ModifiedSystemScript : MonoBehaviour
+{
+	public GameObject Device;
+	public bool Inited;
+}

@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Parent
+{
+	public static GameObject GetParent (GameObject obj, string tag){ return obj; }
+}

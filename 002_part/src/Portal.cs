@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Portal
+{
+	public enum QualitySettings { Fast, Normal, High }
+}
