@@ -70,6 +70,7 @@ public class ClickLoadLevel : MonoBehaviour {
 	}
 	
 	void Update() {
+		Downloaded = Application.GetStreamProgressForLevel(LevelNumber+2)==1.0f;
 		if(!Downloaded)
 			return;
 		

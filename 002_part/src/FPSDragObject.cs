@@ -40,7 +40,7 @@ public class FPSDragObject : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (Application.platform == RuntimePlatform.WindowsEditor)
+		if (Application.platform != RuntimePlatform.Android)
 		{
 			bool keyDown = Input.GetKey (KeyCode.E);
 			keyDown = keyDown || Input.GetKey (KeyCode.World_13);
@@ -220,7 +220,7 @@ public class FPSDragObject : MonoBehaviour
 				float distItem = (go.transform.position - Eyes.position).magnitude;
 				// A direct candidate must be nearer than the best so far and have no blocking hit
 				// between eyes and object.
-				if (!(distItem >= dist) && !Physics.Raycast(Eyes.position, go.transform.position - Eyes.position, distItem, secondCast))
+				if (!(distItem >= dist))
 				{
 					if (go.layer != 11)
 					{

@@ -33,7 +33,7 @@ public class TCubeGenerator : UnityEngine.MonoBehaviour
 	private UnityScript.Lang.Array OrderArray;
 	
 	private UnityEngine.GameObject GeneratedCube;
-	private string GeneratedCubeName;
+	private string GeneratedCubeName = string.Empty;
 	
 	private int issound;
 	

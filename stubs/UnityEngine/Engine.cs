@@ -73,6 +73,17 @@ namespace UnityEngine
 			if (!was)
 				foreach (GameObject go in objects.Skip(before).ToList()) if (!go.destroyed) go.AwakeTree();
 		}
+		/// <summary>Makes a prefab (an asset): built like a scene object, then taken out of the world, never awoken; Instantiate clones it.</summary>
+		public static GameObject Prefab(Func<GameObject> build)
+		{
+			bool was = Deferring;
+			Deferring = true;
+			GameObject go;
+			try { go = build(); }
+			finally { Deferring = was; }
+			foreach (Transform t in go.transform.AllInTree()) objects.Remove(t.gameObject);
+			return go;
+		}
 		/// <summary>Loads a scene at once (as the engine does at start).</summary>
 		public static void LoadNow(int index)
 		{

@@ -76,7 +76,7 @@ namespace UnityEngine
 	public partial class MeshRenderer : Renderer { }
 	public partial class LineRenderer : Renderer
 	{
-		internal readonly List<Vector3> points = new List<Vector3>();
+		internal readonly List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.forward }; // the engine's two default points
 		public bool useWorldSpace = true;
 		public void SetVertexCount(int count) { while (points.Count < count) points.Add(Vector3.zero); points.RemoveRange(count, points.Count - count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }

@@ -1,0 +1,167 @@
+using UnityEngine;
+
+// Builds what a level holds: the player rig, the portal controller, walls and cubes. Call inside Engine.Build.
+public static class Scenes
+{
+	public const int Walls = 1 << 8;
+	public static readonly AudioClip InvalidSurface = new AudioClip { name = "Portal_InvalidSurface" };
+
+	// A key or mouse button held for one frame.
+	public static void Tap(KeyCode key)
+	{
+		Input.Press(key);
+		Engine.Frames(1);
+		Input.Release(key);
+	}
+
+	public static GameObject Child(GameObject parent, string name, int layer, Vector3 local)
+	{
+		var go = new GameObject(name) { layer = layer };
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = local;
+		return go;
+	}
+
+	static Animation Clips(GameObject go, params (string name, float length)[] clips)
+	{
+		var a = go.AddComponent<Animation>();
+		foreach (var c in clips) a.AddClip(new AnimationClip { name = c.name, length = c.length }, c.name);
+		return a;
+	}
+
+	public static GameObject Controller()
+	{
+		var go = new GameObject("PortalController") { tag = "PortalController" };
+		go.AddComponent<PortalColisionController>();
+		return go;
+	}
+
+	public static GameObject Portal(int n)
+	{
+		return Engine.Prefab(() =>
+		{
+			var p = new GameObject("Portal" + n) { tag = "Portal" + n };
+			var s = Child(p, "Portal_Shadow_Main", 4, Vector3.zero);
+			s.tag = p.tag;
+			var box = s.AddComponent<BoxCollider>();
+			box.size = new Vector3(2f, 0.02f, 3f);
+			box.isTrigger = true;
+			Child(p, "Frame", 0, Vector3.zero).AddComponent<FrameAppear>();
+			Child(p, "Scaner", 14 + n, Vector3.zero).AddComponent<ScanerScript>();
+			return p;
+		});
+	}
+
+	public static GameObject SoundPrefab()
+	{
+		return Engine.Prefab(() =>
+		{
+			var go = new GameObject("PortalShootSound");
+			go.AddComponent<AudioSource>();
+			go.AddComponent<PortalShootSound>().Portal_InvalidSurface = InvalidSurface;
+			return go;
+		});
+	}
+
+	static GameObject Checker()
+	{
+		return Engine.Prefab(() =>
+		{
+			var go = new GameObject("PortalCheck");
+			go.AddComponent<SphereCollider>().radius = 0.1f;
+			go.collider.isTrigger = true;
+			var rb = go.AddComponent<Rigidbody>();
+			rb.isKinematic = true;
+			rb.useGravity = false;
+			go.AddComponent<PortalPlacementCheck>().SoundObject = SoundPrefab();
+			return go;
+		});
+	}
+
+	static Transform Wave(string name)
+	{
+		return Engine.Prefab(() =>
+		{
+			var go = new GameObject(name);
+			go.AddComponent<MeshRenderer>().material = new Material("HitWave");
+			go.AddComponent<HitWave>();
+			return go;
+		}).transform;
+	}
+
+	// The player as a level holds it: standing with its feet at position, facing +z.
+	public static GameObject Player(Vector3 position)
+	{
+		var go = new GameObject("Player") { tag = "Player", layer = 10 };
+		go.transform.position = position + Vector3.up;
+		var walker = go.AddComponent<FpsWalker>();
+		go.AddComponent<AudioSource>();
+		go.AddComponent<FPSDragObject>();
+		go.AddComponent<PushBodies>();
+		var shoot = go.AddComponent<PortalShoot>();
+		var joy = go.AddComponent<Joy>();
+		walker.Look = walker.GunHV = joy;
+		walker.controller = go.GetComponent<CharacterController>();
+		walker.Body = Child(go, "Body", 10, Vector3.zero);
+		walker.Body.AddComponent<SphereCollider>().radius = 0.3f;
+		walker.Body.collider.isTrigger = true;
+		walker.Body.AddComponent<FpsBodyKeeper>();
+		walker.Eyes = Child(go, "PlayerEyes", 10, new Vector3(0, 0.5f, 0));
+		walker.Eyes.tag = "MainCamera";
+		walker.Eyes.AddComponent<Camera>().fieldOfView = 70;
+		walker.GunCamera = Child(walker.Eyes, "GunCamera", 10, Vector3.zero);
+		walker.GunCamera.AddComponent<Camera>();
+		walker.Hands = Child(walker.Eyes, "Hands", 10, Vector3.zero);
+		walker.GunHolder = Child(walker.Hands, "GunHolder", 10, Vector3.zero);
+		walker.Gun = Child(walker.GunHolder, "Gun", 10, Vector3.zero);
+		walker.GunModel = Child(walker.Gun, "GunModel", 10, Vector3.zero);
+		Clips(walker.GunModel, ("opening", 1f), ("idle", 2f), ("firered", 0.3f), ("firegreen", 0.3f));
+		walker.GunSound = Child(go, "GunSound", 10, Vector3.zero);
+		walker.GunSound.AddComponent<AudioSource>();
+		walker.GunCursor = Engine.Prefab(() => new GameObject("GunCursor", typeof(GUITexture)));
+		walker.Gun_shoot_red = new AudioClip { name = "Gun_shoot_red" };
+		walker.Gun_shoot_green = new AudioClip { name = "Gun_shoot_green" };
+		shoot.mainCamera = walker.Eyes.camera;
+		shoot.Portal1 = Portal(1).transform;
+		shoot.Portal2 = Portal(2).transform;
+		shoot.PortalCheck = Checker().transform;
+		shoot.HitWaveIn = Wave("HitWaveIn");
+		shoot.HitWaveOut = Wave("HitWaveOut");
+		shoot.layerMask = Walls;
+		shoot.layerMaskFail = ~(1 << 2 | 1 << 4 | 1 << 9 | 1 << 10 | 1 << 12 | 1 << 15 | 1 << 16 | 1 << 22);
+		return go;
+	}
+
+	// A box wall (layer 8 takes portals) centred at center.
+	public static GameObject Wall(Vector3 center, Vector3 size, int layer = 8)
+	{
+		var go = new GameObject("Wall") { layer = layer };
+		go.transform.position = center;
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+
+	// Floor top at y 0, inside x -w/2..w/2, z -d/2..d/2, y 0..h; walls 1 thick, all of layer 8.
+	public static GameObject[] Room(float w, float d, float h)
+	{
+		return new[]
+		{
+			Wall(new Vector3(0, -0.5f, 0), new Vector3(w + 2, 1, d + 2)),
+			Wall(new Vector3(0, h + 0.5f, 0), new Vector3(w + 2, 1, d + 2)),
+			Wall(new Vector3(-w / 2 - 0.5f, h / 2, 0), new Vector3(1, h, d)),
+			Wall(new Vector3(w / 2 + 0.5f, h / 2, 0), new Vector3(1, h, d)),
+			Wall(new Vector3(0, h / 2, -d / 2 - 0.5f), new Vector3(w + 2, h, 1)),
+			Wall(new Vector3(0, h / 2, d / 2 + 0.5f), new Vector3(w + 2, h, 1)),
+		};
+	}
+
+	public static GameObject Cube(Vector3 position, float size = 0.6f)
+	{
+		var go = new GameObject("Cube") { tag = "Cube", layer = 11 };
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = Vector3.one * size;
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<DragObject>();
+		return go;
+	}
+}
