@@ -220,7 +220,7 @@ public class FPSDragObject : MonoBehaviour
 				float distItem = (go.transform.position - Eyes.position).magnitude;
 				// A direct candidate must be nearer than the best so far and have no blocking hit
 				// between eyes and object.
-				if (!(distItem >= dist))
+				if (!(distItem >= dist) && !Physics.Raycast(Eyes.position, go.transform.position - Eyes.position, distItem, secondCast))
 				{
 					if (go.layer != 11)
 					{

@@ -10,6 +10,6 @@ using UnityEngine;
 public class ModifiedObjectScript : MonoBehaviour
 {
 	public bool Clone;
-	public GameObject ClonedObject;
+	public Transform ClonedObject;
 	public GameObject Portal;
 }

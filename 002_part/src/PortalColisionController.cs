@@ -228,7 +228,7 @@ public class PortalColisionController : MonoBehaviour
 		((Rigidbody)go.AddComponent(typeof(Rigidbody))).isKinematic = true;
 		ModifiedObjectScript script = (ModifiedObjectScript)go.AddComponent(typeof(ModifiedObjectScript));
 		script.Clone = true;
-		script.ClonedObject = obj;
+		script.ClonedObject = obj.transform;
 		return script;
 	}
 }

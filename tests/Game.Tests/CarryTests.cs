@@ -24,13 +24,6 @@ public class CarryTests : World
 		Input.SetAxis("Mouse Y", 0);
 	}
 
-	void Turn(float x, float seconds)
-	{
-		Input.SetAxis("Mouse X", x);
-		Engine.Run(seconds);
-		Input.SetAxis("Mouse X", 0);
-	}
-
 	[Fact]
 	public void EPicksUpTheNearestCubeWhichFollowsTheViewAndEDropsIt()
 	{
@@ -41,11 +34,13 @@ public class CarryTests : World
 		Assert.Same(cube, hand.HoldObject);
 		Assert.True(cube.GetComponent<DragObject>().IsHolderAssigned());
 		Assert.Equal(0.3f, far.transform.position.y, 2);
-		Assert.Equal(player.transform.TransformPoint(0, -0.35f, 1.3f), cube.transform.position, new Near(0.05f));
-		Turn(1, 0.4f);
+		Assert.InRange(Vector3.Distance(player.transform.TransformPoint(0, -0.35f, 1.3f), cube.transform.position), 0, 0.05f);
+		Input.SetAxis("Mouse X", 1);
+		Engine.Run(0.4f);
+		Input.SetAxis("Mouse X", 0);
 		Engine.Run(0.2f);
 		Assert.InRange(player.transform.eulerAngles.y, 45, 60);
-		Assert.Equal(player.transform.TransformPoint(0, -0.35f, 1.3f), cube.transform.position, new Near(0.05f));
+		Assert.InRange(Vector3.Distance(player.transform.TransformPoint(0, -0.35f, 1.3f), cube.transform.position), 0, 0.05f);
 		Assert.Equal(player.transform.eulerAngles.y, cube.transform.eulerAngles.y, 1);
 		Scenes.Tap(KeyCode.E);
 		Engine.Run(1);
@@ -83,6 +78,18 @@ public class CarryTests : World
 		});
 		Scenes.Tap(KeyCode.E);
 		Engine.Run(0.5f);
+		Assert.Null(hand.HoldObject);
+		Assert.False(cube.GetComponent<DragObject>().IsHolderAssigned());
+	}
+
+	[Fact]
+	public void ACubeDeletedInHandIsLetGo()
+	{
+		Level(1.2f);
+		Scenes.Tap(KeyCode.E);
+		Engine.Run(0.3f);
+		cube.tag = "Deleted";
+		Engine.Frames(1);
 		Assert.Null(hand.HoldObject);
 		Assert.False(cube.GetComponent<DragObject>().IsHolderAssigned());
 	}
@@ -125,15 +132,7 @@ public class CarryTests : World
 			player = Scenes.Player(new Vector3(0, 0.6f, 0));
 		});
 		Engine.Run(1.5f);
-		Assert.Equal(new Vector3(0, 0.3f, 0), cube.transform.position, new Near(0.001f));
+		Assert.InRange(Vector3.Distance(new Vector3(0, 0.3f, 0), cube.transform.position), 0, 0.001f);
 		Assert.Equal(1.6f, player.transform.position.y, 2);
-	}
-
-	class Near : System.Collections.Generic.IEqualityComparer<Vector3>
-	{
-		readonly float d;
-		public Near(float d) { this.d = d; }
-		public bool Equals(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) <= d; }
-		public int GetHashCode(Vector3 v) { return 0; }
 	}
 }

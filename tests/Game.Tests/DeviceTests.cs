@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Test-chamber devices built as a level holds them: a device object with its TObject and script,
-// parts and lamps named as the scripts look them up; walls on layer 8.
+// parts and lamps named as the scripts look them up. Call inside Engine.Build.
 public abstract class Chamber : World
 {
 	protected static readonly Color Green = new Color(0f, 0.85f, 0f), Grey = new Color(0.15f, 0.15f, 0.15f);
@@ -23,7 +23,7 @@ public abstract class Chamber : World
 	}
 	protected static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
 	protected static Color LampColor(Component part) { return part.renderer.materials[1].color; }
-	protected static AudioSource Sounder(GameObject g) { AudioSource a = g.AddComponent<AudioSource>(); a.clip = new AudioClip(); return a; }
+	protected static void Sounder(GameObject g) { g.AddComponent<AudioSource>().clip = new AudioClip(); }
 	protected static GameObject Box(GameObject g, Vector3 size, bool trigger = false)
 	{
 		BoxCollider c = g.AddComponent<BoxCollider>();
@@ -352,7 +352,7 @@ public class DeviceTests : Chamber
 		Assert.Equal(next, Application.loadedLevel);
 	}
 
-	// Colours of each device's lamp: active, enabled and waiting for its mechanics, disabled.
+	// Colours of each device's lamp (its first renderer): active, enabled and waiting for its mechanics, disabled.
 	[Theory]
 	[InlineData("TButton", true, false, "green")]
 	[InlineData("TButton", true, true, "red")]
@@ -381,8 +381,7 @@ public class DeviceTests : Chamber
 			d.GetComponent<TObject>().UseMechanicActivation = mechanics;
 		});
 		Engine.Frames(2);
-		Renderer lamp = d.GetComponentsInChildren<Renderer>().First(r => r.materials.Length == 2 && r.materials[1].name.Contains("-light") || r.name == "LazerGen");
-		Assert.Equal(colour == "green" ? Green : colour == "red" ? Color.red : Grey, lamp.materials[1].color);
+		Assert.Equal(colour == "green" ? Green : colour == "red" ? Color.red : Grey, LampColor(d.GetComponentsInChildren<Renderer>()[0]));
 		if (kind == "TLaser") Assert.Equal(colour == "green", d.transform.Find("LensFlare").light.enabled);
 	}
 
@@ -455,5 +454,34 @@ public class DeviceTests : Chamber
 			made.AddRange(Engine.Objects.Select(o => o.name).Where(n => n.Contains("(Clone)_") && !made.Contains(n)));
 		}
 		Assert.Equal(new[] { "CompanionCube", "CompanionCube", "LaserCube" }, made.Select(n => n.Substring(0, n.IndexOf('('))));
+	}
+
+	// Cubes hold the button down; once the last one has dissolved on it, the button lets go.
+	[Fact]
+	public void ButtonHeldByCubesUntilLastLeaves()
+	{
+		GameObject button = null, a = null, b = null;
+		Engine.Build(() => { Scenes.Room(4, 4, 4); button = Button(Vector3.zero); a = Cube(new Vector3(-0.25f, 0.5f, 0)); b = Cube(new Vector3(0.25f, 0.5f, 0)); });
+		Engine.Run(1);
+		Assert.True(button.GetComponent<TButton>().Pressed);
+		a.tag = "Deleted";
+		Engine.Run(1.5f);
+		Assert.False(a);
+		Assert.Equal(Green, LampColor(button.GetComponent<TButton>().Base));
+		b.tag = "Deleted";
+		Engine.Run(2);
+		Assert.Equal(Color.red, LampColor(button.GetComponent<TButton>().Base));
+	}
+
+	// The topmost ancestor reached through parents with the same tag.
+	[Theory]
+	[InlineData("Cube,Cube,Cube", 0)]
+	[InlineData("Untagged,Cube,Cube", 1)]
+	[InlineData("Cube,Player", 1)]
+	public void GetParentClimbsSameTag(string tags, int found)
+	{
+		Transform t = null;
+		var chain = tags.Split(',').Select(tag => { GameObject g = new GameObject(tag) { tag = tag }; g.transform.parent = t; t = g.transform; return g; }).ToArray();
+		Assert.Same(chain[found], Parent.GetParent(chain.Last(), chain.Last().tag));
 	}
 }

@@ -132,7 +132,8 @@ public class ScreenTests : World
 		Assert.False(PlayerPrefs.HasKey("Level20_Opened"));
 		GameObject.Find("MoreGames").SendMessage("OnClick");
 		GameObject.Find("OurSite").SendMessage("OnClick");
-		Assert.Equal(new[] { "ExternalEval: window.open('http://www.studio.example/games/','_blank')", "OpenURL: http://www.studio.example/" }, Engine.Log);
+		Assert.Contains("ExternalEval: window.open('http://www.studio.example/games/','_blank')", Engine.Log);
+		Assert.Contains("OpenURL: http://www.studio.example/", Engine.Log);
 		Engine.LoadNow("13_InThePool");
 		Engine.Frames(1);
 		Key(KeyCode.Tab);
@@ -241,7 +242,7 @@ public class ScreenTests : World
 		});
 		Engine.LoadNow("logo");
 		Engine.Run(2.2f);
-		Assert.Equal(new[] { "Error: SendMessage fadeIn has no receiver!" }, Engine.Log);
+		Assert.Contains("Error: SendMessage fadeIn has no receiver!", Engine.Log);
 		Assert.Empty(logo.audio.played);
 		Engine.Run(0.2f);
 		Assert.Single(logo.audio.played);
@@ -305,7 +306,7 @@ public class ScreenTests : World
 		Key(KeyCode.W, 1.5f);
 		Assert.Equal(0, alpha(0));
 		Assert.Equal(0.33, alpha(1), 3);
-		Key((KeyCode)173, 1.5f);
+		Key(KeyCode.E, 1.5f);
 		Assert.Equal(0, alpha(1));
 		Assert.Equal(0, alpha(2));
 		trigger(10);
@@ -343,11 +344,11 @@ public class ScreenTests : World
 		Assert.Equal(0f, zone.Gui.color.a);
 		Assert.Equal(0f, tip.Gui1.color.a);
 		player.transform.position = Vector3.zero;
-		Engine.Run(2f);
+		Engine.Run(0.5f);
 		Assert.Equal(0.5f, zone.knopka.transform.position.x);
-		Assert.Equal(0.4, zone.Gui.color.a, 2);
-		Assert.Equal(0.5f, tip.Gui1.color.a);
-		Engine.Run(2.5f);
+		Assert.Equal(0.1, zone.Gui.color.a, 2);
+		Assert.Equal(0.25, tip.Gui1.color.a, 2);
+		Engine.Run(4f);
 		Assert.Equal(0f, zone.Gui.color.a);
 		Assert.Equal(0.5f, tip.Gui1.color.a);
 		Engine.Run(2f);

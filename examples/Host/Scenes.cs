@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// Builds what a level holds: the player rig, the portal controller, walls and cubes. Call inside Engine.Build.
+// Builds what a level holds: the player rig, the portal controller, walls and cubes, for the example and
+// the tests (which compile this file too). Call inside Engine.Build; scene files are not written.
 public static class Scenes
 {
 	public const int Walls = 1 << 8;
