@@ -236,32 +236,30 @@ public class iGUICode_Menu : MonoBehaviour {
 		if(floatHorizontalSlider1.value == 0)
 			floatHorizontalSlider1.value = 1.5f;
 		
-		// Each star marks a level as unlocked. Star numbers and the level numbers in the keys are
-		// not one-to-one: there is no check for Level5 or Level13, so from star5 on a star reads
-		// the key one number higher, and from star12 on two higher (star12 reads Level14).
+		// Each star marks a level as unlocked: star N reads LevelN_Opened.
 		if(PlayerPrefs.GetInt("Level2_Opened") == 1)
 			star2.enabled = true;
 		if(PlayerPrefs.GetInt("Level3_Opened") == 1)
 			star3.enabled = true;
 		if(PlayerPrefs.GetInt("Level4_Opened") == 1)
 			star4.enabled = true;
-		if(PlayerPrefs.GetInt("Level6_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level5_Opened") == 1)
 			star5.enabled = true;
-		if(PlayerPrefs.GetInt("Level7_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level6_Opened") == 1)
 			star6.enabled = true;
-		if(PlayerPrefs.GetInt("Level8_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level7_Opened") == 1)
 			star7.enabled = true;
-		if(PlayerPrefs.GetInt("Level9_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level8_Opened") == 1)
 			star8.enabled = true;
-		if(PlayerPrefs.GetInt("Level10_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level9_Opened") == 1)
 			star9.enabled = true;
-		if(PlayerPrefs.GetInt("Level11_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level10_Opened") == 1)
 			star10.enabled = true;
-		if(PlayerPrefs.GetInt("Level12_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level11_Opened") == 1)
 			star11.enabled = true;
-		if(PlayerPrefs.GetInt("Level14_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level12_Opened") == 1)
 			star12.enabled = true;
-		if(PlayerPrefs.GetInt("Level15_Opened") == 1)
+		if(PlayerPrefs.GetInt("Level13_Opened") == 1)
 			star13.enabled = true;
 		
 	}

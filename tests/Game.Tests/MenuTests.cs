@@ -151,15 +151,12 @@ public class MenuTests : World
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("MouseSensitivity"));
 	}
 
-	// Star k lights from Level{StarKey[k]}_Opened: the menu reads no Level5 or Level13 key.
-	static readonly int[] StarKey = { 0, 1, 2, 3, 4, 6, 7, 8, 9, 10, 11, 12, 14, 15 };
-
 	[Theory]
 	[InlineData(0)]
 	[InlineData(1)]
 	public void LevelSelectGreysAndLoadsByTheStars(int parity)
 	{
-		for (int k = 2; k <= 13; k++) if (k % 2 == parity) PlayerPrefs.SetInt("Level" + StarKey[k] + "_Opened", 1);
+		for (int k = 2; k <= 13; k++) if (k % 2 == parity) PlayerPrefs.SetInt("Level" + k + "_Opened", 1);
 		for (int page = 0; page < 13; page++)
 		{
 			var m = Open();
