@@ -222,6 +222,7 @@ public class FpsWalker : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
+		Main();
 		Time.timeScale = 1;
 		//	board init
 		sensitivityX = PlayerPrefs.GetFloat("MouseSensitivity", 0.2f) * 40 + 10;
@@ -1394,7 +1395,7 @@ public class FpsWalker : MonoBehaviour
 
 	public virtual void Main()
 	{
-		// Sets the hidden-hand rotation, the other end of the blend at 452.
+		// Sets the hidden-hand rotation, the other end of the blend in Update; Start runs it first.
 		HandHideRotation.eulerAngles = new Vector3(350, 300, 15);
 	}
 }

@@ -52,6 +52,7 @@ public class PlayerTests : World
 		var w = (FpsWalker)Object.FindObjectOfType(typeof(FpsWalker));
 		Engine.Run(0.5f);
 		Assert.Equal(new Vector3(-0.25f, -0.06f, -0.4f), w.Hands.transform.localPosition);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(350, 300, 15), w.Hands.transform.localRotation) < 0.1f);
 		Engine.Run(1.5f);
 		Assert.Equal(Vector3.zero, w.Hands.transform.localPosition);
 		Assert.True(w.GunModel.animation.IsPlaying("opening"));
