@@ -78,7 +78,7 @@ public class AntiGravityInitialization : MonoBehaviour
             if( TeleZone )
                 Destroy(TeleZone.gameObject);
         
-            TAntiGravity Script = GetComponent<TAntiGravity>();
+            TAntiGravity Script = transform.parent.GetComponent<TAntiGravity>();
         
             // Clear the link so TAntiGravity stops spinning a tube that is being destroyed.
             if( Script )
@@ -216,7 +216,7 @@ public class AntiGravityInitialization : MonoBehaviour
                 TeleSharedMaterial.mainTextureScale = new Vector2(1,hitInfo.distance / 2);
 			}
         
-			TAntiGravity Script = GetComponent<TAntiGravity>();
+			TAntiGravity Script = transform.parent.GetComponent<TAntiGravity>();
 
 			if( Script )
 				Script.TelepotedTube = TeleTube.gameObject;

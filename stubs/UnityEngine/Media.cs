@@ -58,7 +58,9 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material[] shared = new Material[0];
-		bool instanced;
+		// Instanced materials belong to the renderer that made them: a clone's renderer instances its own.
+		int owner;
+		bool instanced { get { return owner == GetInstanceID(); } set { owner = value ? GetInstanceID() : 0; } }
 		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; instanced = false; } }
 		public Material[] sharedMaterials { get { return shared; } set { shared = value; instanced = false; } }
 		public Material[] materials

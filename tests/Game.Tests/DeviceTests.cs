@@ -137,7 +137,9 @@ public abstract class Chamber : World
 		Lamp(Node("Visible", ray, Vector3.zero), "bridge");
 		return Along(h);
 	}
-	protected static GameObject AntiGravity(Vector3 at, params GameObject[] power)
+	protected static GameObject AntiGravity(Vector3 at, params GameObject[] power) { return AntiGravity(at, false, power); }
+	// init: the Ray holds AntiGravityInitialization, its Tube and Zone under PartOriginal, and PartCloned.
+	protected static GameObject AntiGravity(Vector3 at, bool init, params GameObject[] power)
 	{
 		GameObject a = Device("TAntiGravity", at, false, power);
 		TAntiGravity s = a.GetComponent<TAntiGravity>();
@@ -145,10 +147,11 @@ public abstract class Chamber : World
 		Sounder(s.MeshBase.gameObject);
 		s.Tube = Node("Tube", a, Vector3.zero); s.RotatePart = Node("Ring", a, Vector3.zero);
 		s.InvertingObjects = new GameObject[0];
-		GameObject ray = Node("Ray", a, Vector3.zero, typeof(TAntiGravityBeam));
+		GameObject ray = Node("Ray", a, Vector3.zero, init ? typeof(AntiGravityInitialization) : typeof(TAntiGravityBeam)), part = ray;
 		ray.GetComponent<IndustrialPerFrameRaycast>().Layers = 1 << 8 | 1 << 4;
-		Lamp(Node("Tube", ray, Vector3.zero), "tube");
-		Box(Node("Zone", ray, Vector3.zero, typeof(TAntiGravityBeamProperties)), new Vector3(1.6f, 2, 1.6f), true);
+		if (init) { part = Node("PartOriginal", ray, Vector3.zero); Node("PartCloned", ray, Vector3.zero); }
+		Lamp(Node("Tube", part, Vector3.zero), "tube");
+		Box(Node("Zone", part, Vector3.zero, typeof(TAntiGravityBeamProperties)), new Vector3(1.6f, 2, 1.6f), true);
 		return Along(a);
 	}
 }

@@ -143,6 +143,21 @@ public class PortalTests : Chamber
 	}
 
 	[Fact]
+	public void AntiGravityInitializationSizesItsBeamAndClonesItAtTheOtherPortal()
+	{
+		Transform ray = AimedAtPortal1((at, p) => AntiGravity(at, true, p)).transform.Find("Ray");
+		Engine.Run(1);
+		Transform tube = ray.Find("PartOriginal/Tube"), cloned = ray.Find("PartCloned");
+		Near(Vector3.one * 0.995f, new Vector3(tube.localScale.y, ray.Find("PartOriginal/Zone").localScale.y, tube.renderer.sharedMaterial.mainTextureScale.y));
+		var box = (ModifiedSystemScript)Object.FindObjectOfType(typeof(ModifiedSystemScript));
+		Assert.True(box.Inited && box.Device == ray.gameObject && box.gameObject.layer == 2 && box.rigidbody.isKinematic);
+		Near(new Vector3(-4.96f, 1.5f, -0.5f), cloned.position);
+		Near(Vector3.right, cloned.up);
+		Assert.Equal(4.98f, cloned.Find("Tube(Clone)").localScale.y, 3);
+		Assert.Same(cloned.Find("Tube(Clone)").gameObject, ray.parent.GetComponent<TAntiGravity>().TelepotedTube);
+	}
+
+	[Fact]
 	public void CloneAtTheOtherPortalIsPushedAndSeenForItsOriginal()
 	{
 		GameObject crate = null;
