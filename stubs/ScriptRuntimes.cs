@@ -11,7 +11,6 @@ namespace UnityScript.Lang
 		public void Push(object value) { Add(value); }
 		public void push(object value) { Add(value); }
 		public object Pop() { object v = this[Count - 1]; RemoveAt(Count - 1); return v; }
-		public object Shift() { object v = this[0]; RemoveAt(0); return v; }
 	}
 
 	public static class UnityRuntimeServices

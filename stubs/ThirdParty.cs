@@ -16,7 +16,7 @@ namespace iGUI
 	public class iGUISlidePanel : iGUIContainer { public int activePanel; }
 	public class iGUICheckboxGroup : iGUIElement { }
 	public class iGUIImage : iGUIElement { }
-	public class iGUILabel : iGUIElement { public GUIContent label = new GUIContent(""); }
+	public class iGUILabel : iGUIElement { }
 	public class iGUIButton : iGUIElement { public GUIContent label = new GUIContent(""); }
 	public class iGUISwitch : iGUIElement { public bool value; }
 	public class iGUIDropDownList : iGUIElement { public int selectedIndex; }

@@ -2,7 +2,6 @@
 // resources, log), written for this project. `Engine` is the driver that plays the engine's part
 // for the example and the tests: it registers scenes and prefabs, feeds input and runs frames.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -53,7 +52,6 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build) { scenes.Add((name, build)); }
 		public static void RegisterPrefab(string path, Object prefab) { prefabs[path] = prefab; }
 		public static void SetStreamProgress(int level, float progress) { streamProgress[level] = progress; }
-		internal static int SceneCount { get { return scenes.Count; } }
 		internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.name == name); }
 		internal static string SceneName(int index) { return index >= 0 && index < scenes.Count ? scenes[index].name : ""; }
 		internal static void RequestLevel(int index)
@@ -87,7 +85,7 @@ namespace UnityEngine
 		/// <summary>Loads a scene at once (as the engine does at start).</summary>
 		public static void LoadNow(int index)
 		{
-			foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.transform.root.gameObject.keep).ToList()) go.DestroyNow();
+			foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) go.DestroyNow();
 			Application.loadedLevel = index;
 			Build(scenes[index].build);
 		}
@@ -109,7 +107,6 @@ namespace UnityEngine
 			if (Quitted) return;
 			Frame++;
 			Time.realtimeSinceStartup += dt;
-			Time.unscaledDeltaTime = dt;
 			float scaled = dt * Time.timeScale;
 			foreach (MonoBehaviour mb in Behaviours().Where(m => m.awoken && !m.started && m.enabled).ToList())
 			{
@@ -123,11 +120,9 @@ namespace UnityEngine
 				fixedClock -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Time.time += Time.fixedDeltaTime;
-				Time.inFixed = true;
 				Each("FixedUpdate", mb => mb.started);
 				RunCoroutines(true);
 				Physics.Step(Time.fixedDeltaTime);
-				Time.inFixed = false;
 				Time.time -= Time.fixedDeltaTime;
 				Time.fixedTime += Time.fixedDeltaTime;
 			}
@@ -158,11 +153,9 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime, fixedTime, realtimeSinceStartup, unscaledDeltaTime;
+		public static float time, deltaTime, fixedTime, realtimeSinceStartup;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
-		internal static bool inFixed;
-		public static int frameCount { get { return Engine.Frame; } }
-		internal static void Reset() { time = deltaTime = fixedTime = realtimeSinceStartup = unscaledDeltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { time = deltaTime = fixedTime = realtimeSinceStartup = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -170,8 +163,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position, deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -194,28 +185,20 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static bool GetButton(string button) { return button == "Jump" ? GetKey(KeyCode.Space) : button == "Fire1" && GetKey(KeyCode.Mouse0); }
-		public static bool GetButtonDown(string button) { return button == "Jump" ? GetKeyDown(KeyCode.Space) : button == "Fire1" && GetKeyDown(KeyCode.Mouse0); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string axis) { return axes.TryGetValue(axis, out float v) ? v : 0f; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
+		Tab = 9, Escape = 27, Space = 32,
+		A = 97, D = 100, E, F, P = 112, Q, R, S, T, W = 119, Y = 121,
 		World0 = 160, World1, World2, World3, World4, World5, World6, World7, World8, World9, World10, World11, World12,
 		World13, World14, World15, World16, World17, World18, World19, World20, World21, World22,
 		World_13 = World13,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		RightShift = 303, LeftShift, RightControl, LeftControl,
 		Mouse0 = 323, Mouse1, Mouse2,
 	}
 
@@ -230,7 +213,7 @@ namespace UnityEngine
 		{
 			width = 800; height = 600; fullScreen = false; showCursor = true; lockCursor = false;
 			resolutions = new[] { (640, 480), (720, 576), (800, 600), (1024, 768), (1280, 720), (1920, 1080) }
-				.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
+				.Select(r => new Resolution { width = r.Item1, height = r.Item2 }).ToArray();
 		}
 		static Screen() { Reset(); }
 	}
@@ -246,7 +229,7 @@ namespace UnityEngine
 		public static QualityLevel currentLevel { get { return (QualityLevel)level; } set { level = (int)value; } }
 		internal static void Reset() { level = 3; antiAliasing = 0; }
 	}
-	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
+	public enum QualityLevel { Fast = 1, Good = 3, Beautiful }
 
 	public static class PlayerPrefs
 	{
@@ -264,27 +247,21 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { WindowsPlayer = 2, Android = 11 }
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get { return Engine.SceneName(loadedLevel); } }
-		public static int levelCount { get { return Engine.SceneCount; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static string absoluteURL { get { return ""; } }
-		public static bool isLoadingLevel { get { return false; } }
 		public static void LoadLevel(int index) { Engine.RequestLevel(index); }
 		public static void LoadLevel(string name) { Engine.RequestLevel(Engine.SceneIndex(name)); }
 		public static float GetStreamProgressForLevel(int level) { return Engine.streamProgress.TryGetValue(level, out float p) ? p : 1f; }
-		public static float GetStreamProgressForLevel(string name) { return GetStreamProgressForLevel(Engine.SceneIndex(name)); }
-		public static bool CanStreamedLevelBeLoaded(int level) { return GetStreamProgressForLevel(level) >= 1f; }
 		public static void Quit() { Engine.Quitted = true; Debug.Log("Application.Quit"); }
 		public static void ExternalEval(string script) { Debug.Log("ExternalEval: " + script); }
-		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("ExternalCall: " + functionName); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
 
@@ -298,14 +275,7 @@ namespace UnityEngine
 	{
 		static void Write(string text) { Engine.Log.Add(text); if (Engine.Echo) Console.WriteLine(text); }
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void Break() { }
 	}
 }

@@ -1,18 +1,13 @@
 // Stand-in of the game engine's rendering, audio, animation and GUI components, written for this
 // project: they hold the state the scripts read and write and render or play nothing. Audio clips
 // play for their length in real time, animation clips for theirs in scaled time.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public partial class Texture : Object { public int width, height; }
-	public partial class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public partial class Texture : Object { }
+	public partial class Texture2D : Texture { }
 
 	public partial class Material : Object
 	{
@@ -24,8 +19,6 @@ namespace UnityEngine
 		public Material(string name) { this.name = name; }
 		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale; foreach (var p in source.properties) properties[p.Key] = p.Value; }
 		public void SetFloat(string property, float value) { properties[property] = value; }
-		public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0f; }
-		public void SetColor(string property, Color value) { if (property == "_Color") color = value; else properties[property] = value; }
 		public void SetTextureOffset(string property, Vector2 offset) { if (property == "_MainTex") mainTextureOffset = offset; else properties[property + "Offset"] = offset; }
 		public Vector2 GetTextureOffset(string property) { return property == "_MainTex" ? mainTextureOffset : properties.TryGetValue(property + "Offset", out object v) ? (Vector2)v : Vector2.zero; }
 		public void SetTextureScale(string property, Vector2 scale) { if (property == "_MainTex") mainTextureScale = scale; else properties[property + "Scale"] = scale; }
@@ -35,12 +28,6 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
-		public Vector3[] normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		public Bounds bounds { get { if (vertices.Length == 0) return new Bounds(); var b = new Bounds(vertices[0], Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); return b; } }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 		internal static Mesh Primitive(PrimitiveType type)
 		{
 			float h = type == PrimitiveType.Plane ? 5f : 0.5f;
@@ -73,27 +60,18 @@ namespace UnityEngine
 			set { shared = value; instanced = true; }
 		}
 		public Material material { get { return materials.Length > 0 ? materials[0] : null; } set { materials = new[] { value }; } }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public partial class MeshRenderer : Renderer { }
 	public partial class LineRenderer : Renderer
 	{
 		internal readonly List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.forward }; // the engine's two default points
-		public bool useWorldSpace = true;
-		public void SetVertexCount(int count) { while (points.Count < count) points.Add(Vector3.zero); points.RemoveRange(count, points.Count - count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 		public Vector3 GetPosition(int index) { return points[index]; }
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
 	public partial class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public float fieldOfView = 60f;
 		public static Camera main { get { GameObject go = GameObject.FindWithTag("MainCamera"); return go == null ? null : go.GetComponent<Camera>(); } }
 		public static Camera mainCamera { get { return main; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -103,37 +81,26 @@ namespace UnityEngine
 			var local = new Vector3((p.x / Screen.width * 2f - 1f) * ty * aspect, (p.y / Screen.height * 2f - 1f) * ty, 1f);
 			return new Ray(transform.position, transform.TransformDirection(local));
 		}
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 l = transform.InverseTransformPoint(position);
-			float ty = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector3((l.x / l.z / (ty * aspect) + 1f) * 0.5f * Screen.width, (l.y / l.z / ty + 1f) * 0.5f * Screen.height, l.z);
-		}
 	}
 
-	public enum LightType { Spot, Directional, Point }
-	public partial class Light : Behaviour { public Color color = Color.white; public float intensity = 1f, range = 10f; public LightType type = LightType.Point; }
-	public partial class LensFlare : Behaviour { public float brightness = 1f; public Color color = Color.white; }
-	public partial class ParticleEmitter : Component { public bool emit = true; public float minSize, maxSize, minEmission, maxEmission; public void Emit() { } public void ClearParticles() { } }
+	public partial class Light : Behaviour { public float intensity = 1f; }
+	public partial class LensFlare : Behaviour { public float brightness = 1f; }
+	public partial class ParticleEmitter : Component { public bool emit = true; }
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 	public partial class AnimationClip : Object { public float length = 1f; public WrapMode wrapMode; }
 	public partial class AnimationState
 	{
 		public string name;
 		public AnimationClip clip;
-		public float time, speed = 1f, weight;
+		public float time, speed = 1f;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 	}
 	public partial class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		readonly List<AnimationState> states = new List<AnimationState>();
 		static readonly List<Animation> all = new List<Animation>();
 		public Animation() { all.Add(this); }
@@ -142,21 +109,16 @@ namespace UnityEngine
 		public System.Collections.IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public bool Play() { return clip != null && Play(states.First(s => s.clip == clip).name); }
 		public bool Play(string name)
 		{
 			AnimationState s = this[name];
 			if (s == null) return false;
 			foreach (AnimationState o in states) o.enabled = false;
-			s.enabled = true; s.time = s.speed < 0 ? s.length : 0f; s.weight = 1f;
+			s.enabled = true; s.time = s.speed < 0 ? s.length : 0f;
 			return true;
 		}
-		public bool Play(string name, PlayMode mode) { return Play(name); }
 		public void CrossFade(string name) { AnimationState s = this[name]; if (s != null && !s.enabled) Play(name); }
-		public void CrossFade(string name, float fadeLength) { CrossFade(name); }
 		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
-		public void Sample() { }
 		internal static void Advance(float dt)
 		{
 			all.RemoveAll(a => a.destroyed || a.gameObject != null && a.gameObject.destroyed);
@@ -170,13 +132,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Custom = 2 }
 	public partial class AudioClip : Object { public float length = 1f; }
 	public partial class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, maxDistance = 500f, minDistance = 1f, spread, time;
-		public bool mute, loop, playOnAwake = true;
+		public float volume = 1f, maxDistance = 500f, spread, time;
+		public bool mute, loop;
 		public AudioRolloffMode rolloffMode;
 		bool playing, paused;
 		public readonly List<AudioClip> played = new List<AudioClip>();
@@ -184,12 +146,8 @@ namespace UnityEngine
 		public AudioSource() { all.Add(this); }
 		public bool isPlaying { get { return playing && !paused; } }
 		public void Play() { if (clip == null) return; playing = true; paused = false; time = 0; played.Add(clip); }
-		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip c) { if (c != null) played.Add(c); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
 		public void Stop() { playing = false; paused = false; time = 0; }
 		public void Pause() { if (playing) paused = true; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
 		internal static void Advance(float dt)
 		{
 			all.RemoveAll(a => a.destroyed || a.gameObject != null && a.gameObject.destroyed);
@@ -200,15 +158,13 @@ namespace UnityEngine
 			}
 		}
 	}
-	public partial class AudioListener : Behaviour { public static float volume = 1f; public static bool pause; }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public partial class GUIElement : Behaviour
 	{
 		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(screenPosition); }
 		internal virtual Rect GetScreenRect() { return new Rect(0, 0, 0, 0); }
 	}
-	public partial class GUIText : GUIElement { public string text = ""; public Material material; public Color color = Color.white; public int fontSize; public TextAnchor anchor; public Vector2 pixelOffset; }
+	public partial class GUIText : GUIElement { public string text = ""; }
 	public partial class GUITexture : GUIElement
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
@@ -221,25 +177,15 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUIContent { public string text; public Texture image; public GUIContent(string text) { this.text = text; } public GUIContent(Texture image) { this.image = image; } }
-	public class GUIStyle { }
+	public class GUIContent { public string text; public GUIContent(string text) { this.text = text; } }
 	public static class GUI
 	{
 		public static Color color = Color.white;
 		public static int depth;
-		public static bool enabled = true;
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, Texture image) { }
-		public static bool Button(Rect position, string text) { return false; }
 	}
 	public static class Gizmos
 	{
-		public static Color color;
 		public static void DrawIcon(Vector3 center, string name) { }
-		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 }

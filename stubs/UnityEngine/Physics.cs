@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public struct RaycastHit
@@ -17,25 +17,18 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : rigidbody != null ? rigidbody.transform : collider.transform; } }
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
-	public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
+	public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider; }
 	public class Collision
 	{
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public Collider collider;
 		public Vector3 relativeVelocity;
-		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 	public class ControllerColliderHit
 	{
-		public CharacterController controller;
 		public Collider collider;
-		public Vector3 point, normal, moveDirection;
-		public float moveLength;
+		public Vector3 normal, moveDirection;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public partial class Collider : Component
@@ -46,29 +39,23 @@ namespace UnityEngine
 	public partial class BoxCollider : Collider { public Vector3 center = Vector3.zero, size = Vector3.one; }
 	public partial class SphereCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f; }
 	public partial class CapsuleCollider : Collider { public Vector3 center = Vector3.zero; public float radius = 0.5f, height = 2f; }
-	public partial class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+	public partial class MeshCollider : Collider { public Mesh sharedMesh; }
 	public partial class CharacterController : Collider
 	{
-		public Vector3 center = Vector3.zero, velocity;
-		public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f, height = 2f;
 		public CollisionFlags collisionFlags;
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 		public CollisionFlags Move(Vector3 motion) { return collisionFlags = Physics.Move(this, motion); }
 	}
 	public partial class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity, centerOfMass;
+		public Vector3 velocity, angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f;
 		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) { velocity += mode == ForceMode.VelocityChange ? force : mode == ForceMode.Impulse ? force / mass : mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force * Time.fixedDeltaTime / mass; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		public bool SweepTest(Vector3 direction, out RaycastHit hit, float distance) { return Physics.Sweep(this, direction, out hit, distance); }
-		public void WakeUp() { }
-		public void Sleep() { }
 	}
 
 	public static partial class Physics
@@ -82,15 +69,8 @@ namespace UnityEngine
 		internal static void Touch() { }
 		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); ignored.Clear(); triggers.Clear(); touching.Clear(); }
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out _, Inf, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, out _, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(origin, direction, out _, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(origin, direction, out hit, Inf, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(origin, direction, out hit, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, Inf, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray.origin, ray.direction, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hit, distance, layerMask); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out _, distance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
 		{
 			RaycastHit[] all = RaycastAll(origin, direction, distance, layerMask);
@@ -98,7 +78,6 @@ namespace UnityEngine
 			return all.Length > 0;
 		}
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(origin, direction, Inf, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Inf, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
 			var hits = new List<RaycastHit>();
@@ -108,12 +87,10 @@ namespace UnityEngine
 				if (Cast(Parts(c), origin, d, distance, out RaycastHit h)) { h.collider = c; hits.Add(h); }
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, DefaultRaycastLayers); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
 		{
 			return All().Where(c => InMask(c, layerMask) && Parts(c).Any(p => (Closest(p, position) - position).magnitude <= radius + p.r)).ToArray();
 		}
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add(Id(a, b)); else ignored.Remove(Id(a, b)); }
 		static (int, int) Id(Collider a, Collider b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
 		static bool Ignored(Collider a, Collider b) { return ignored.Contains(Id(a, b)); }
@@ -312,7 +289,7 @@ namespace UnityEngine
 		internal static CollisionFlags Move(CharacterController cc, Vector3 motion)
 		{
 			Transform t = cc.transform;
-			Vector3 start = t.position, pos = start;
+			Vector3 pos = t.position;
 			Part me = Parts(cc)[0];
 			Bounds reach = me.box;
 			reach.Encapsulate(new Bounds(me.box.center + motion, me.box.size));
@@ -334,14 +311,12 @@ namespace UnityEngine
 						me.Shift(n * d); pos += n * d; moved = true;
 						flags |= n.y > 0.1f ? CollisionFlags.Below : n.y < -0.1f ? CollisionFlags.Above : CollisionFlags.Sides;
 						if (hits.Any(h => h.collider == col)) continue;
-						Pair(me, part, out _, out Vector3 q);
-						hits.Add(new ControllerColliderHit { controller = cc, collider = col, normal = n, point = q + n * part.r, moveDirection = motion.normalized, moveLength = motion.magnitude });
+						hits.Add(new ControllerColliderHit { collider = col, normal = n, moveDirection = motion.normalized });
 					}
 					if (!moved) break;
 				}
 			}
 			t.position = pos;
-			cc.velocity = Time.deltaTime > 0 ? (pos - start) / Time.deltaTime : Vector3.zero;
 			foreach (ControllerColliderHit h in hits) cc.gameObject.Receive("OnControllerColliderHit", h);
 			return flags;
 		}
@@ -382,7 +357,7 @@ namespace UnityEngine
 				ContactPoint p = c.contacts[0];
 				Send(p.thisCollider, "OnCollisionEnter", c);
 				Send(c.collider, "OnCollisionEnter", new Collision { collider = p.thisCollider, relativeVelocity = -c.relativeVelocity,
-					contacts = new[] { new ContactPoint { point = p.point, normal = -p.normal, thisCollider = c.collider, otherCollider = p.thisCollider } } });
+					contacts = new[] { new ContactPoint { point = p.point, normal = -p.normal, thisCollider = c.collider } } });
 			}
 		}
 		// Gravity, drag, motion; then pushed out of others' solid colliders, losing the speed into them (no bounce, some friction).
@@ -424,7 +399,7 @@ namespace UnityEngine
 						Pair(pa, pb, out _, out Vector3 q);
 						Rigidbody ob = b.attachedRigidbody;
 						contacts[key] = new Collision { collider = b, relativeVelocity = (ob != null ? ob.velocity : Vector3.zero) - v,
-							contacts = new[] { new ContactPoint { point = q + n * pb.r, normal = n, thisCollider = a, otherCollider = b } } };
+							contacts = new[] { new ContactPoint { point = q + n * pb.r, normal = n, thisCollider = a } } };
 					}
 				if (!moved) break;
 			}
