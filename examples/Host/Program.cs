@@ -2,7 +2,6 @@
 // blank placeholders), loads the menu, clicks Play as the menu widget would, and drives a few seconds of
 // keyboard and mouse input through a chamber of 01_Escape, printing what the game's objects show.
 using System;
-using iGUI;
 using UnityEngine;
 
 static class Program
@@ -70,9 +69,7 @@ static class Program
 	// The menu as its iGUI layout holds it: every widget its fields name.
 	static void Menu()
 	{
-		var menu = new GameObject("Menu").AddComponent<iGUICode_Menu>();
-		foreach (var field in typeof(iGUICode_Menu).GetFields())
-			if (typeof(iGUIElement).IsAssignableFrom(field.FieldType)) field.SetValue(menu, new GameObject(field.Name).AddComponent(field.FieldType));
+		var menu = (iGUICode_Menu)Scenes.Gui(typeof(iGUICode_Menu));
 		menu.button1.label.text = "Play";
 		menu.Soun = new GameObject("Music").AddComponent<AudioSource>();
 	}
@@ -84,54 +81,9 @@ static class Program
 		portals = Scenes.Controller().GetComponent<PortalColisionController>();
 		Scenes.Room(10, 10, 4);
 		player = Scenes.Player(new Vector3(-2, 0, -3));
-		GameObject button = Device("TButton", new Vector3(1, 0, -3));
-		var b = button.GetComponent<TButton>();
-		b.Base = Lamp(Part("Base", button, Vector3.zero), "button-light");
-		b.Button = Part("Cap", button, Vector3.up * 0.03f).transform;
-		foreach (bool byPlayer in new[] { true, false })
-			Trigger(Part("Zone", button, Vector3.up * 0.5f), Vector3.one).AddComponent<TButtonPlayerZoneTrigger>().PlayerMode = byPlayer;
-		door = Device("TDoor", new Vector3(2.5f, 0, -3), button);
+		GameObject button = Scenes.Button(new Vector3(1, 0, -3));
+		door = Scenes.Door(new Vector3(2.5f, 0, -3), button);
 		door.transform.rotation = Quaternion.Euler(0, 90, 0);
-		var d = door.GetComponent<TDoor>();
-		d.Base = Lamp(Part("Base", door, Vector3.up * 2), "door-light");
-		d.LeftDoor = Part("Left", door, Vector3.zero).transform;
-		d.RightDoor = Part("Right", door, Vector3.zero).transform;
-		Trigger(Part("Front", door, new Vector3(0, 1, -1.5f)), new Vector3(3, 2, 3)).AddComponent<TDoorZoneFront>();
-		Trigger(Part("Back", door, new Vector3(0, 1, 1.5f)), new Vector3(3, 2, 3)).AddComponent<TDoorZoneBack>();
-		Trigger(Part("Exit", null, new Vector3(4.5f, 1, 0)), new Vector3(1, 2, 10)).AddComponent<NextLevel>();
-	}
-
-	static GameObject Device(string kind, Vector3 at, params GameObject[] power)
-	{
-		var go = new GameObject(kind);
-		go.transform.position = at;
-		var state = go.AddComponent<TObject>();
-		state.UseMechanicActivation = true;
-		state.EnablingObjects = power;
-		go.AddComponent(kind);
-		go.AddComponent<AudioSource>().clip = new AudioClip();
-		return go;
-	}
-
-	static GameObject Part(string name, GameObject parent, Vector3 local)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.localPosition = local;
-		return go;
-	}
-
-	static Transform Lamp(GameObject go, string light)
-	{
-		go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material("metal"), new Material(light) };
-		return go.transform;
-	}
-
-	static GameObject Trigger(GameObject go, Vector3 size)
-	{
-		var box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return go;
+		Scenes.Box(Scenes.Node("Exit", null, new Vector3(4.5f, 1, 0), typeof(NextLevel)), new Vector3(1, 2, 10), true);
 	}
 }

@@ -1,7 +1,9 @@
+using System;
+using iGUI;
 using UnityEngine;
 
-// Builds what a level holds: the player rig, the portal controller, walls and cubes, for the example and
-// the tests (which compile this file too). Call inside Engine.Build; scene files are not written.
+// Builds what a scene holds: the player rig, the portal controller, walls, cubes, the chamber devices and
+// the iGUI screens, for the example and the tests (which compile this file too). Call inside Engine.Build; scene files are not written.
 public static class Scenes
 {
 	public const int Walls = 1 << 8;
@@ -17,10 +19,64 @@ public static class Scenes
 
 	public static GameObject Child(GameObject parent, string name, int layer, Vector3 local)
 	{
-		var go = new GameObject(name) { layer = layer };
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = local;
+		GameObject go = Node(name, parent, local);
+		go.layer = layer;
 		return go;
+	}
+
+	// An object with the given components, under parent (if any) at a local position.
+	public static GameObject Node(string name, GameObject parent, Vector3 at, params Type[] t)
+	{
+		GameObject g = new GameObject(name, t);
+		if (parent) g.transform.parent = parent.transform;
+		g.transform.localPosition = at;
+		return g;
+	}
+	public static GameObject Lamp(GameObject g, string material)
+	{
+		g.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material("metal"), new Material(material) };
+		return g;
+	}
+	public static void Sounder(GameObject g) { g.AddComponent<AudioSource>().clip = new AudioClip(); }
+	public static GameObject Box(GameObject g, Vector3 size, bool trigger = false)
+	{
+		BoxCollider c = g.AddComponent<BoxCollider>();
+		c.size = size; c.isTrigger = trigger;
+		return g;
+	}
+	// Test-chamber devices: a device object with its TObject and script, parts and lamps named as the
+	// scripts look them up. kind is the device's class; the device follows the objects of power (all of them Active).
+	public static GameObject Device(string kind, Vector3 at, bool mechanics, params GameObject[] power)
+	{
+		GameObject d = new GameObject(kind, typeof(TObject), typeof(TObject).Assembly.GetType(kind));
+		d.transform.position = at;
+		TObject o = d.GetComponent<TObject>();
+		o.UseMechanicActivation = mechanics;
+		o.EnablingObjects = power;
+		return d;
+	}
+	public static GameObject Button(Vector3 at)
+	{
+		GameObject b = Device("TButton", at, true);
+		TButton s = b.GetComponent<TButton>();
+		s.Base = Lamp(Node("Base", b, Vector3.zero), "button-light").transform;
+		s.Button = Node("Cap", b, Vector3.up * 0.03f).transform;
+		Sounder(b);
+		foreach (bool player in new[] { true, false })
+			Box(Node("Zone", b, Vector3.up * 0.5f, typeof(TButtonPlayerZoneTrigger)), new Vector3(1, 1, 1), true).GetComponent<TButtonPlayerZoneTrigger>().PlayerMode = player;
+		return b;
+	}
+	public static GameObject Door(Vector3 at, params GameObject[] power)
+	{
+		GameObject d = Device("TDoor", at, true, power);
+		TDoor s = d.GetComponent<TDoor>();
+		s.Base = Lamp(Node("Base", d, Vector3.up * 2), "door-light").transform;
+		s.LeftDoor = Node("Left", d, Vector3.zero).transform;
+		s.RightDoor = Node("Right", d, Vector3.zero).transform;
+		Sounder(d);
+		Box(Node("Front", d, new Vector3(0, 1, -1.5f), typeof(TDoorZoneFront)), new Vector3(3, 2, 3), true);
+		Box(Node("Back", d, new Vector3(0, 1, 1.5f), typeof(TDoorZoneBack)), new Vector3(3, 2, 3), true);
+		return d;
 	}
 
 	static Animation Clips(GameObject go, params (string name, float length)[] clips)
@@ -28,6 +84,15 @@ public static class Scenes
 		var a = go.AddComponent<Animation>();
 		foreach (var c in clips) a.AddClip(new AnimationClip { name = c.name, length = c.length }, c.name);
 		return a;
+	}
+
+	// An iGUI code object with every widget its fields name, as the exported layout holds it.
+	public static MonoBehaviour Gui(Type type)
+	{
+		var ui = (MonoBehaviour)new GameObject(type.Name).AddComponent(type);
+		foreach (var f in type.GetFields())
+			if (typeof(iGUIElement).IsAssignableFrom(f.FieldType)) f.SetValue(ui, new GameObject(f.Name).AddComponent(f.FieldType));
+		return ui;
 	}
 
 	public static GameObject Controller()

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 // Test-chamber devices built as a level holds them: a device object with its TObject and script,
 // parts and lamps named as the scripts look them up. Call inside Engine.Build.
@@ -9,27 +10,8 @@ public abstract class Chamber : World
 {
 	protected static readonly Color Green = new Color(0f, 0.85f, 0f), Grey = new Color(0.15f, 0.15f, 0.15f);
 
-	protected static GameObject Node(string name, GameObject parent, Vector3 at, params Type[] t)
-	{
-		GameObject g = Make(name, t);
-		if (parent) g.transform.parent = parent.transform;
-		g.transform.localPosition = at;
-		return g;
-	}
-	protected static GameObject Lamp(GameObject g, string material)
-	{
-		g.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material("metal"), new Material(material) };
-		return g;
-	}
 	protected static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
 	protected static Color LampColor(Component part) { return part.renderer.materials[1].color; }
-	protected static void Sounder(GameObject g) { g.AddComponent<AudioSource>().clip = new AudioClip(); }
-	protected static GameObject Box(GameObject g, Vector3 size, bool trigger = false)
-	{
-		BoxCollider c = g.AddComponent<BoxCollider>();
-		c.size = size; c.isTrigger = trigger;
-		return g;
-	}
 	// Holds key down until the condition holds (at most 10 s), then lets go and lets the player stop.
 	protected static void Walk(KeyCode key, Func<bool> until)
 	{
@@ -39,45 +21,12 @@ public abstract class Chamber : World
 		Engine.Run(0.5f);
 	}
 
-	// kind is the device's class; the device follows the objects of power (all of them Active).
-	protected static GameObject Device(string kind, Vector3 at, bool mechanics, params GameObject[] power)
-	{
-		GameObject d = Make(kind, typeof(TObject), typeof(TObject).Assembly.GetType(kind));
-		d.transform.position = at;
-		TObject o = d.GetComponent<TObject>();
-		o.UseMechanicActivation = mechanics;
-		o.EnablingObjects = power;
-		return d;
-	}
-	protected static GameObject Button(Vector3 at)
-	{
-		GameObject b = Device("TButton", at, true);
-		TButton s = b.GetComponent<TButton>();
-		s.Base = Lamp(Node("Base", b, Vector3.zero), "button-light").transform;
-		s.Button = Node("Cap", b, Vector3.up * 0.03f).transform;
-		Sounder(b);
-		foreach (bool player in new[] { true, false })
-			Box(Node("Zone", b, Vector3.up * 0.5f, typeof(TButtonPlayerZoneTrigger)), new Vector3(1, 1, 1), true).GetComponent<TButtonPlayerZoneTrigger>().PlayerMode = player;
-		return b;
-	}
 	protected static GameObject Switch(Vector3 at)
 	{
 		GameObject s = Device("TSwitcher", at, true);
 		GameObject lever = Box(Node("Lever", s, Vector3.zero), new Vector3(0.2f, 0.4f, 0.2f));
 		lever.layer = 19; lever.tag = "Switcher";
 		return s;
-	}
-	protected static GameObject Door(Vector3 at, params GameObject[] power)
-	{
-		GameObject d = Device("TDoor", at, true, power);
-		TDoor s = d.GetComponent<TDoor>();
-		s.Base = Lamp(Node("Base", d, Vector3.up * 2), "door-light").transform;
-		s.LeftDoor = Node("Left", d, Vector3.zero).transform;
-		s.RightDoor = Node("Right", d, Vector3.zero).transform;
-		Sounder(d);
-		Box(Node("Front", d, new Vector3(0, 1, -1.5f), typeof(TDoorZoneFront)), new Vector3(3, 2, 3), true);
-		Box(Node("Back", d, new Vector3(0, 1, 1.5f), typeof(TDoorZoneBack)), new Vector3(3, 2, 3), true);
-		return d;
 	}
 	protected static GameObject Jumper(Vector3 at, params GameObject[] power)
 	{
@@ -104,7 +53,7 @@ public abstract class Chamber : World
 	// A carriable cube as the dispenser's prefab holds it.
 	protected static GameObject Cube(Vector3 at, string kind = "CompanionCube")
 	{
-		GameObject c = Box(Make(kind, typeof(Rigidbody), typeof(DestroyObject), typeof(CShaker_UO), typeof(ObjectAntiGravity)), Vector3.one * 0.5f);
+		GameObject c = Box(new GameObject(kind, typeof(Rigidbody), typeof(DestroyObject), typeof(CShaker_UO), typeof(ObjectAntiGravity)), Vector3.one * 0.5f);
 		c.tag = "Cube"; c.layer = 11; c.transform.position = at;
 		DestroyObject d = c.GetComponent<DestroyObject>();
 		d.CubeType = kind == "LaserCube" ? TObjectKind.TLaserCube : TObjectKind.TCube;
@@ -263,7 +212,7 @@ public class DeviceTests : Chamber
 		{
 			Scenes.Room(12, 12, 4);
 			laser = Laser(new Vector3(-2, 0.3f, 0));
-			cube = Box(Make("LaserCube", typeof(Rigidbody), typeof(TLaserCube)), Vector3.one * 0.6f);
+			cube = Box(new GameObject("LaserCube", typeof(Rigidbody), typeof(TLaserCube)), Vector3.one * 0.6f);
 			cube.transform.position = new Vector3(1, 0.3f, 0); cube.transform.rotation = Quaternion.Euler(90, 0, 0); cube.layer = 21;
 			acceptor = Box(Device("TLaserAcceptor", new Vector3(1, 0.3f, 4), true), Vector3.one * 0.5f);
 			door = Door(new Vector3(-4, 0, 4), acceptor);

@@ -1,12 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class EffectTests : Chamber
 {
 	static GUITexture Pad(string name, float x)
 	{
-		GUITexture t = Make(name, typeof(GUITexture)).guiTexture;
+		GUITexture t = new GameObject(name, typeof(GUITexture)).guiTexture;
 		t.pixelInset = new Rect(x, 0, 100, 100);
 		return t;
 	}
@@ -26,7 +27,7 @@ public class EffectTests : Chamber
 			walker.Move = player.AddComponent<Joystick>();
 			jump = Pad("Jump", 700);
 			jump.gameObject.AddComponent<TouchBool>().valuetouch = TouchTex.btnJump;
-			viewer = Make("Viewer");
+			viewer = new GameObject("Viewer");
 			TouchLook look = Node("Eyes", viewer, Vector3.zero, typeof(TouchLook)).GetComponent<TouchLook>();
 			look.player = viewer; look.jumpTouchPad = jump; look.moveJoystick = walker.moveJoystick = Pad("Stick", 0);
 		});
@@ -64,15 +65,15 @@ public class EffectTests : Chamber
 			dropped = Cube(new Vector3(5, 1, 5));
 			CubeRandomSound r = dropped.AddComponent<CubeRandomSound>();
 			r.sounds = new[] { Clip("knock1"), Clip("knock2") };
-			r.explosionPrefab = Engine.Prefab(() => Make("Knock", typeof(AudioSource), typeof(DestroySound)));
-			song = Make("Song", typeof(AudioSource), typeof(Sound));
+			r.explosionPrefab = Engine.Prefab(() => new GameObject("Knock", typeof(AudioSource), typeof(DestroySound)));
+			song = new GameObject("Song", typeof(AudioSource), typeof(Sound));
 			song.audio.clip = Clip("song");
-			cam = Make("Camera", typeof(Camera), typeof(Camerasle));
+			cam = new GameObject("Camera", typeof(Camera), typeof(Camerasle));
 			cam.tag = "MainCamera";
 			lamp = Node("Flash", null, new Vector3(0, 0, 10.5f), typeof(Light), typeof(LensFlare), typeof(LightController));
 			noise = Lamp(Node("Noise", null, Vector3.zero, typeof(MovingNoiseTexture)), "noise");
-			waters = new[] { Make("Water0"), Make("Water1"), Make("Water2") };
-			Make("Waters", typeof(ChangeWater)).GetComponent<ChangeWater>().waters = waters;
+			waters = new[] { new GameObject("Water0"), new GameObject("Water1"), new GameObject("Water2") };
+			new GameObject("Waters", typeof(ChangeWater)).GetComponent<ChangeWater>().waters = waters;
 		});
 		Engine.Frames(2);
 		Assert.Equal(25f, fast.rigidbody.velocity.magnitude, 2);
@@ -118,13 +119,13 @@ public class EffectTests : Chamber
 		Engine.Build(() =>
 		{
 			Scenes.Room(4, 4, 4);
-			if (kind == "Sound") Make("Song", typeof(AudioSource), typeof(Sound)).audio.clip = Clip("song");
+			if (kind == "Sound") new GameObject("Song", typeof(AudioSource), typeof(Sound)).audio.clip = Clip("song");
 			if (kind == "THardLight") HardLight(Vector3.up);
 			if (kind == "CubeRandomSound")
 			{
 				CubeRandomSound r = Cube(Vector3.up).AddComponent<CubeRandomSound>();
 				r.sounds = new[] { Clip("knock") };
-				r.explosionPrefab = Engine.Prefab(() => Make("Knock", typeof(AudioSource)));
+				r.explosionPrefab = Engine.Prefab(() => new GameObject("Knock", typeof(AudioSource)));
 			}
 		});
 		Engine.Run(1);
@@ -145,7 +146,7 @@ public class EffectTests : Chamber
 		GameObject lamp = null;
 		Engine.Build(() =>
 		{
-			Make("Camera", typeof(Camera)).tag = "MainCamera";
+			new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 			lamp = Node("Flash", null, new Vector3(0, 0, distance), typeof(Light), typeof(LensFlare), typeof(LightController));
 		});
 		Engine.Frames(2);

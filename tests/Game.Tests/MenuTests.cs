@@ -17,20 +17,11 @@ public class MenuTests : World
 		foreach (string name in Levels) Engine.RegisterScene(name, level ?? delegate { });
 	}
 
-	// An iGUI code object with every widget its fields name, as the exported layout holds it.
-	internal static MonoBehaviour Gui(Type type)
-	{
-		var ui = (MonoBehaviour)new GameObject(type.Name).AddComponent(type);
-		foreach (var f in type.GetFields())
-			if (typeof(iGUIElement).IsAssignableFrom(f.FieldType)) f.SetValue(ui, new GameObject(f.Name).AddComponent(f.FieldType));
-		return ui;
-	}
-
 	public MenuTests()
 	{
 		SceneList(menu: () =>
 		{
-			var m = (iGUICode_Menu)Gui(typeof(iGUICode_Menu));
+			var m = (iGUICode_Menu)Scenes.Gui(typeof(iGUICode_Menu));
 			m.button1.label.text = "Play";
 			m.dropDownList1.selectedIndex = 3;
 			m.dropDownList2.selectedIndex = 1;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 using Object = UnityEngine.Object;
 
 public class PortalTests : Chamber

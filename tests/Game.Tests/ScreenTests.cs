@@ -39,7 +39,7 @@ public class ScreenTests : World
 	[InlineData(typeof(iGUICode_13_InThePool))]
 	public void EscapePausesAndEveryWayOutRunsTime(Type overlay)
 	{
-		MenuTests.SceneList(level: () => ((Behaviour)overlay.GetField("container1").GetValue(MenuTests.Gui(overlay))).enabled = false);
+		MenuTests.SceneList(level: () => ((Behaviour)overlay.GetField("container1").GetValue(Scenes.Gui(overlay))).enabled = false);
 		string level = overlay == typeof(iGUICode_Pause) ? "07_fly_baby_fly" : overlay.Name.Substring(9);
 		Engine.LoadNow(level);
 		Func<MonoBehaviour> ui = () => (MonoBehaviour)GameObject.Find(overlay.Name).GetComponent(overlay);
