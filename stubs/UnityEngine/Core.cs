@@ -42,7 +42,7 @@ namespace UnityEngine
 		static Object Instantiate(Object original, Action<Transform> place)
 		{
 			GameObject source = original is Component c ? c.gameObject : original as GameObject;
-			if (source == null) return UnityEngine.Object.Clone(original);
+			if (source == null) return Clone(original);
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = source.CloneTree(null, map);
 			copy.name = source.name + "(Clone)";
@@ -92,7 +92,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type type) { m_Type0 = type; }
 	}
 
@@ -134,11 +134,9 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
-					if (need != null && GetComponent(need) == null) AddComponent(need);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = (Component)Activator.CreateInstance(type);
 			Attach(c);
-			if (c is Rigidbody || c is Collider) Physics.Touch();
 			if (activeInHierarchy && !Engine.Deferring) c.DoAwake();
 			return c;
 		}
@@ -272,7 +270,6 @@ namespace UnityEngine
 			OnDestroyed();
 			destroyed = true;
 			if (gameObject != null && !(this is Transform)) gameObject.components.Remove(this);
-			if (this is Rigidbody || this is Collider) Physics.Touch();
 		}
 		internal virtual void OnDestroyed() { }
 
@@ -367,13 +364,9 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			foreach (MethodInfo m in Methods(GetType(), methodName))
-			{
-				object result = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-				if (result is IEnumerator routine) return StartCoroutine(routine);
-				return null;
-			}
-			return null;
+			MethodInfo m = Methods(GetType(), methodName).FirstOrDefault();
+			object result = m == null ? null : m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+			return result is IEnumerator routine ? StartCoroutine(routine) : null;
 		}
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public static void print(object message) { Debug.Log(message); }

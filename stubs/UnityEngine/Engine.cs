@@ -60,25 +60,27 @@ namespace UnityEngine
 			pendingLevel = index;
 		}
 
-		/// <summary>Builds objects as a scene load does: fields are set before any Awake runs.</summary>
-		public static void Build(Action build)
+		static void Deferred(Action build)
 		{
 			bool was = Deferring;
 			Deferring = true;
-			int before = objects.Count;
 			try { build(); }
 			finally { Deferring = was; }
-			if (!was)
+		}
+		/// <summary>Builds objects as a scene load does: fields are set before any Awake runs.</summary>
+		public static void Build(Action build)
+		{
+			bool nested = Deferring;
+			int before = objects.Count;
+			Deferred(build);
+			if (!nested)
 				foreach (GameObject go in objects.Skip(before).ToList()) if (!go.destroyed) go.AwakeTree();
 		}
 		/// <summary>Makes a prefab (an asset): built like a scene object, then taken out of the world, never awoken; Instantiate clones it.</summary>
 		public static GameObject Prefab(Func<GameObject> build)
 		{
-			bool was = Deferring;
-			Deferring = true;
-			GameObject go;
-			try { go = build(); }
-			finally { Deferring = was; }
+			GameObject go = null;
+			Deferred(() => go = build());
 			foreach (Transform t in go.transform.AllInTree()) objects.Remove(t.gameObject);
 			return go;
 		}

@@ -66,7 +66,6 @@ namespace UnityEngine
 		static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 		static HashSet<(Collider, Collider)> triggers = new HashSet<(Collider, Collider)>();
 		static Dictionary<(Collider, Collider), Collision> touching = new Dictionary<(Collider, Collider), Collision>();
-		internal static void Touch() { }
 		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); ignored.Clear(); triggers.Clear(); touching.Clear(); }
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(origin, direction, out _, distance, layerMask); }
