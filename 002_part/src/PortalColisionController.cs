@@ -43,6 +43,8 @@ public class PortalColisionController : MonoBehaviour
 	private Dictionary<Collider, List<Collider>> Ignoring = new Dictionary<Collider, List<Collider>>(ReferenceEqualityComparer.Instance);
 	private Dictionary<int, ModifiedObjectScript> Clones = new Dictionary<int, ModifiedObjectScript>();
 	private Collider[] Collision = new Collider[3];
+	// The portal zone the player's body was last told of (FpsBodyKeeper), -1 before the first.
+	private int PlayerZone = -1;
 
 	/// <summary>
 	/// Called before a shot of portal num is checked: its scanned collision is taken out of the way of the
@@ -178,8 +180,11 @@ public class PortalColisionController : MonoBehaviour
 		Ignoring[c] = want;
 		if (!rb){
 			if (zone > 0) PlayerScript.touchPortalZone = 1;
-			for (int n = 1; n <= 2; n++)
-				Player.BroadcastMessage(zone == n ? "BodyCollideWithPortals" : "BodyDontCollideWithPortals", n, SendMessageOptions.DontRequireReceiver);
+			if (zone != PlayerZone){
+				PlayerZone = zone;
+				for (int n = 1; n <= 2; n++)
+					Player.BroadcastMessage(zone == n ? "BodyCollideWithPortals" : "BodyDontCollideWithPortals", n, SendMessageOptions.DontRequireReceiver);
+			}
 			return;
 		}
 		if (zone == 0) return;
