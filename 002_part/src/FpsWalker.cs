@@ -224,6 +224,7 @@ public class FpsWalker : MonoBehaviour
 	{
 		Main();
 		Time.timeScale = 1;
+		Time.fixedDeltaTime = 0.02f;
 		//	board init
 		sensitivityX = PlayerPrefs.GetFloat("MouseSensitivity", 0.2f) * 40 + 10;
 		sensitivityY = PlayerPrefs.GetFloat("MouseSensitivity", 0.2f) * 40 + 10;

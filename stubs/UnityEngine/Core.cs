@@ -385,10 +385,10 @@ namespace UnityEngine
 		}
 		internal bool Ready(bool fixedStep)
 		{
-			if (waiting is WaitForSeconds w) return Time.time >= w.until;
-			if (waiting is Coroutine c) return c.done;
 			if (waiting is WaitForFixedUpdate) return fixedStep;
-			return !fixedStep;
+			if (fixedStep) return false;
+			if (waiting is WaitForSeconds w) return Time.time >= w.until;
+			return !(waiting is Coroutine c) || c.done;
 		}
 		internal void Step()
 		{

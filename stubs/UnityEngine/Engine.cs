@@ -121,14 +121,13 @@ namespace UnityEngine
 			{
 				fixedClock -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				Time.time += Time.fixedDeltaTime;
+				Time.time = (float)(Time.clock + Time.Exact(Time.fixedDeltaTime));
 				Each("FixedUpdate", mb => mb.started);
 				RunCoroutines(true);
 				Physics.Step(Time.fixedDeltaTime);
-				Time.time -= Time.fixedDeltaTime;
 				Time.fixedTime += Time.fixedDeltaTime;
 			}
-			Time.time += scaled;
+			Time.time = (float)(Time.clock += Time.Exact(scaled));
 			Time.deltaTime = scaled;
 			Each("Update", mb => mb.started);
 			RunCoroutines(false);
@@ -157,7 +156,11 @@ namespace UnityEngine
 	{
 		public static float time, deltaTime, fixedTime, realtimeSinceStartup;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
-		internal static void Reset() { time = deltaTime = fixedTime = realtimeSinceStartup = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
+		// The clock is summed in double precision from each step as written (0.02f as 0.02), so
+		// that whole steps add up exactly.
+		internal static double clock;
+		internal static double Exact(float seconds) { return (double)(decimal)seconds; }
+		internal static void Reset() { clock = 0; time = deltaTime = fixedTime = realtimeSinceStartup = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

@@ -73,10 +73,14 @@ public class PlayerTests : World
 		Engine.Frames(1);
 		Scenes.Tap(KeyCode.Q);
 		Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
+		Engine.Frames(1);
+		Scenes.Tap(KeyCode.Q);
 		Scenes.Tap(KeyCode.P);
 		Assert.False(w);
 		Assert.Equal("Lab", Application.loadedLevelName);
+		Engine.Frames(1);
 		Assert.True(Object.FindObjectOfType(typeof(FpsWalker)));
+		Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
 	}
 
 	[Fact]

@@ -250,10 +250,10 @@ public class ScreenTests : World
 		Assert.Equal(0.5, logo.balf.lensflareThreshhold, 2);
 		Assert.Equal(0.6, logo.balf.sepBlurSpread, 2);
 		Assert.Empty(logo.Boom.played);
-		Engine.Run(1f);
+		Engine.Run(0.9f);
 		Assert.Single(logo.Boom.played);
-		Assert.InRange(logo.vef.chromaticAberration, 50f, 120f);
-		Engine.Run(5.3f);
+		Assert.Equal(120f, logo.vef.chromaticAberration);
+		Engine.Run(5.4f);
 		Assert.Contains("Error: SendMessage fadeOut has no receiver!", Engine.Log);
 		Assert.Equal("logo", Application.loadedLevelName);
 		Engine.Run(0.2f);
