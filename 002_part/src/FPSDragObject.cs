@@ -323,12 +323,9 @@ public class FPSDragObject : MonoBehaviour
 			}
 			yield return null;
 		}
-		// Reached by the drop press or by the object going away; the gun is shown again either
-		// way.
-		if (HoldObject)
-		{
-			LostObjectTooFar();
-		}
+		// Reached by the drop press or by the object going away; either way the hold is reset and
+		// the gun is shown again.
+		LostObjectTooFar();
 		FPSScript.StartCoroutine_Auto(FPSScript.ShowGun(true));
 	}
 

@@ -1208,6 +1208,8 @@ public class FpsWalker : MonoBehaviour
 			Velocity = Velocity.normalized * (float)MaximumSpeed;
 		}
 
+		// xWalls keeps only this move's contacts for the next jump.
+		xWalls.Clear();
 		// Velocity is kept in scaled units (gravity 600, max speed 820); dividing by scale (30)
 		// turns it into world units per frame. Example: 820 * 0.02 / 30 is about 0.55 units in one
 		// 0.02 s step.

@@ -21,7 +21,7 @@ public class FrameAppear : MonoBehaviour {
 			transform.localScale=Size;
 
 			// With animation off the frame jumps straight to full Size.
-			Destroy(transform.GetComponent("PortalAppear"));
+			Destroy(transform.GetComponent("FrameAppear"));
 		}
 	}
 

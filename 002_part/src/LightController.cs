@@ -57,7 +57,7 @@ public class LightController : UnityEngine.MonoBehaviour{
 		else{
 			// Reaches 0 at time 1.5 and goes negative after it.
 			L.intensity = (1-(time - 1) * 2);
-			LF.brightness = (1-(time - 1) * 2) * bc;
+			LF.brightness = (1-(time - 1) * 2) * brightness * bc;
 		}
 	}
 }

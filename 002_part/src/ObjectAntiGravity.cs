@@ -18,7 +18,7 @@ public class ObjectAntiGravity : UnityEngine.MonoBehaviour
 			return;
 		
 		// Also resyncs when something else has changed useGravity.
-		if(OldAntiGravity != AntiGravity || (AntiGravity == base.rigidbody.useGravity)){
+		if(OldAntiGravity != AntiGravity || (base.rigidbody && AntiGravity == base.rigidbody.useGravity)){
 			if(base.rigidbody)
 				base.rigidbody.useGravity = !AntiGravity;
 			OldAntiGravity = AntiGravity;

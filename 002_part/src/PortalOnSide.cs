@@ -58,6 +58,8 @@ public class PortalOnSide : MonoBehaviour
 			
         }
 		
+        // Centring switched off is seen as a change when it is switched on again.
+        if(!isCentered) oldIsCentered = false;
         // Needs a known normal; the ray goes back along -SideNormal from the handler to find the
         // point on this surface.
         if(isCentered && Calculated && oldIsCentered != isCentered) {

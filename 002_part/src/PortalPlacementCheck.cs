@@ -175,8 +175,8 @@ public class PortalPlacementCheck : MonoBehaviour {
         float BoxSize = 19.5f;
         // The box grows in tenths up to 19.5, and each pass moves the centre away from points
         // inside the box; any failing pass rejects the whole placement.
-        for(float index = 0.1f; index <= 1; index += 0.1f) {
-            TrCenter = GetNewCenterShiftingBoxFromPoints(TrCenter, BoxSize * index);//* Алгоритм, чтобы дать втиснуться в узкие проходы
+        for(int index = 1; index <= 10; index ++) {
+            TrCenter = GetNewCenterShiftingBoxFromPoints(TrCenter, BoxSize * index / 10);//* Алгоритм, чтобы дать втиснуться в узкие проходы
             if(TrCenter == new Vector2(FaultPoint.x,FaultPoint.y))
                 return FaultPoint;
         }

@@ -51,10 +51,11 @@ public class TAntiGravityBeamProperties : MonoBehaviour {
 		
 		
 		// An object already held by a beam is skipped. A marker with no beam, left after its beam
-		// was destroyed, is replaced.
+		// was destroyed, is taken over by this beam.
 		if( !script || !script.AntigravityBeam )
 		{
-			script = (AntiGravityIT)MainObject.AddComponent(typeof(AntiGravityIT));
+			if( !script )
+				script = (AntiGravityIT)MainObject.AddComponent(typeof(AntiGravityIT));
 			script.AntigravityBeam = gameObject;
 			MainObject.SendMessage("SetAntiGravityParams",BaseObject,SendMessageOptions.DontRequireReceiver);
 			MainObject.SendMessage("SetAntiGravity",true,SendMessageOptions.DontRequireReceiver);
@@ -83,7 +84,8 @@ public class TAntiGravityBeamProperties : MonoBehaviour {
 		
 		if( !script || !script.AntigravityBeam )
 		{
-			script = (AntiGravityIT)MainObject.AddComponent(typeof(AntiGravityIT));
+			if( !script )
+				script = (AntiGravityIT)MainObject.AddComponent(typeof(AntiGravityIT));
 			script.AntigravityBeam = gameObject;
 			MainObject.SendMessage("SetAntiGravityParams",BaseObject,SendMessageOptions.DontRequireReceiver);
 			MainObject.SendMessage("SetAntiGravity",true,SendMessageOptions.DontRequireReceiver);

@@ -119,6 +119,7 @@ public class TCubeGenerator : UnityEngine.MonoBehaviour
 		
 		else{
 			UnityEngine.MonoBehaviour.print("This object could not be generated");
+			busy = false;
 			return;
 		}
 		

@@ -7,6 +7,7 @@ public class TouchBool : MonoBehaviour {
 	public bool SlowMotion;
 	public Texture2D btnSlowMotionTex1;
 	public Texture2D btnSlowMotionTex2;
+	private int pressedFinger = -1;
 
 	public void Start ()
 	{
@@ -17,7 +18,7 @@ public class TouchBool : MonoBehaviour {
 			if(valuetouch == TouchTex.btnRedPortal && !fps.AllowRedPortal) guiTexture.enabled = false;
 	}
 
-	public void FixedUpdate()
+	public void Update()
 	{
 		// The slow-motion button shows its first texture only at normal time scale 1.
 		if(SlowMotion)
@@ -41,6 +42,7 @@ public class TouchBool : MonoBehaviour {
 			if(touch.phase == TouchPhase.Began)
 			if(guiTexture.HitTest(touch.position))
 			{
+				pressedFinger = touch.fingerId;
 				if(valuetouch == TouchTex.btnUse)
 				{
 				FpsWalker.btnUse = true;
@@ -60,9 +62,9 @@ public class TouchBool : MonoBehaviour {
 				guiTexture.color = c;
 			}
 
-			// Any ended touch clears this button's flag and restores alpha 0.5, even if it ended
-			// outside the button.
-			if(touch.phase == TouchPhase.Ended)
+			// The end of the touch that pressed this button clears its flag and restores alpha 0.5,
+			// even if it ended outside the button.
+			if(touch.phase == TouchPhase.Ended && touch.fingerId == pressedFinger)
 			{
 				if(valuetouch == TouchTex.btnUse)
 				{				

@@ -94,6 +94,21 @@ public class CarryTests : World
 		Assert.False(cube.GetComponent<DragObject>().IsHolderAssigned());
 	}
 
+	[Fact]
+	public void ACubeDestroyedInHandFreesTheHandForTheNext()
+	{
+		Level(1.2f);
+		Scenes.Tap(KeyCode.E);
+		Engine.Run(0.3f);
+		Object.Destroy(cube);
+		Engine.Build(() => cube = Scenes.Cube(new Vector3(0, 0.3f, 1.2f)));
+		Engine.Run(0.3f);
+		Scenes.Tap(KeyCode.E);
+		Engine.Run(0.3f);
+		Assert.Same(cube, hand.HoldObject);
+		Assert.True(cube.GetComponent<DragObject>().IsHolderAssigned());
+	}
+
 	[Theory]
 	[InlineData(false, 90)]
 	[InlineData(true, 0)]

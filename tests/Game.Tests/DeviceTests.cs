@@ -268,6 +268,9 @@ public class DeviceTests : Chamber
 			AntiGravity(new Vector3(-7, 1, 0), sw);
 			player = Scenes.Player(new Vector3(-4, 0, 0));
 			cube = Cube(new Vector3(-2, 1, 0));
+			// A marker left with no beam, and a body with no rigidbody.
+			cube.AddComponent<AntiGravityIT>();
+			new GameObject("Statue", typeof(ObjectAntiGravity));
 		});
 		Engine.Run(1);
 		Assert.Equal(-4, player.transform.position.x, 1);
@@ -275,9 +278,10 @@ public class DeviceTests : Chamber
 		Engine.Run(2);
 		Assert.True(player.transform.position.x > -3.5f && cube.transform.position.x > -0.5f && cube.transform.position.y > 0.8f);
 		Assert.True(player.GetComponent<AntiGravityIT>() && !cube.rigidbody.useGravity);
+		Assert.Single(cube.GetComponents<AntiGravityIT>());
 		sw.BroadcastMessage("Press");
 		Engine.Run(2);
-		Assert.False(player.GetComponent<AntiGravityIT>());
+		Assert.False(player.GetComponent<AntiGravityIT>() || cube.GetComponent<AntiGravityIT>());
 		Assert.True(cube.rigidbody.useGravity);
 		Assert.InRange(cube.transform.position.y, 0.2f, 0.3f);
 	}

@@ -27,6 +27,7 @@ public class EffectTests : Chamber
 			walker.Move = player.AddComponent<Joystick>();
 			jump = Pad("Jump", 700);
 			jump.gameObject.AddComponent<TouchBool>().valuetouch = TouchTex.btnJump;
+			Pad("Use", 500).gameObject.AddComponent<TouchBool>().valuetouch = TouchTex.btnUse;
 			viewer = new GameObject("Viewer");
 			TouchLook look = Node("Eyes", viewer, Vector3.zero, typeof(TouchLook)).GetComponent<TouchLook>();
 			look.player = viewer; look.jumpTouchPad = jump; look.moveJoystick = walker.moveJoystick = Pad("Stick", 0);
@@ -41,6 +42,15 @@ public class EffectTests : Chamber
 		Engine.Frames(1);
 		Assert.False(FpsWalker.btnJump);
 		Assert.Equal(0.5f, jump.color.a, 3);
+		// Two fingers press in a frame with no physics step; lifting one leaves the other held.
+		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(750, 50) }, new Touch { fingerId = 1, phase = TouchPhase.Began, position = new Vector2(550, 50) });
+		Engine.Step(0.005f);
+		Assert.True(FpsWalker.btnJump && FpsWalker.btnUse);
+		Input.SetTouches(new Touch { phase = TouchPhase.Stationary, position = new Vector2(750, 50) }, new Touch { fingerId = 1, phase = TouchPhase.Ended, position = new Vector2(550, 50) });
+		Engine.Step(0.005f);
+		Assert.True(FpsWalker.btnJump && !FpsWalker.btnUse);
+		Touch(TouchPhase.Ended, 750);
+		Engine.Frames(1);
 		Touch(TouchPhase.Moved, 400, 10);
 		Engine.Frames(5);
 		Assert.Equal(350f, viewer.transform.eulerAngles.y, 1);

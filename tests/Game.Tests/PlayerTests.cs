@@ -15,7 +15,8 @@ public class PlayerTests : World
 	{
 		PlayerPrefs.SetInt("Quality", 0);
 		PlayerPrefs.SetInt("AntiAliasing", 2);
-		Transform t = Level().transform;
+		FpsWalker w = Level();
+		Transform t = w.transform;
 		Engine.Run(0.5f);
 		Assert.Equal(QualityLevel.Fast, QualitySettings.currentLevel);
 		Assert.Equal(4, QualitySettings.antiAliasing);
@@ -23,6 +24,8 @@ public class PlayerTests : World
 		Engine.Run(1);
 		Input.Release(KeyCode.W);
 		Assert.InRange(t.position.z, 2.5f, 3.5f);
+		// Only the last move's contacts are kept for the jump.
+		Assert.InRange(w.xWalls.length, 1, 2);
 		Engine.Run(0.3f);
 		Vector3 stopped = t.position;
 		Engine.Run(0.5f);

@@ -180,17 +180,19 @@ public class PortalTests : Chamber
 		Assert.Same(crate, w.GetComponent<FPSDragObject>().HoldObject);
 	}
 
-	// A fail surface (layer 0) nearer than the placeable hit; a corner ray past a placeable pane's edge; a pane wide enough.
+	// A fail surface (layer 0) nearer than the placeable hit; a corner ray past a placeable pane's edge; a pane wide enough;
+	// a pane narrower than the portal.
 	[Theory]
-	[InlineData(1.5f, 0, 8, false)]
-	[InlineData(0.02f, 8, 0, false)]
-	[InlineData(1.5f, 8, 0, true)]
-	public void ShotNeedsEveryRayOnAPlaceableSurfaceWithNothingNearer(float paneRight, int paneLayer, int backLayer, bool placed)
+	[InlineData(-3, 1.5f, 0, 8, false)]
+	[InlineData(-3, 0.02f, 8, 0, false)]
+	[InlineData(-3, 1.5f, 8, 0, true)]
+	[InlineData(-0.95f, 0.95f, 8, 0, false)]
+	public void ShotNeedsEveryRayOnAPlaceableSurfaceWithNothingNearer(float paneLeft, float paneRight, int paneLayer, int backLayer, bool placed)
 	{
 		Level(() =>
 		{
 			walls[5].layer = backLayer;
-			Scenes.Wall(new Vector3((paneRight - 3) / 2, 1.75f, 3), new Vector3(paneRight + 3, 3.5f, 0.2f), paneLayer);
+			Scenes.Wall(new Vector3((paneLeft + paneRight) / 2, 1.75f, 3), new Vector3(paneRight - paneLeft, 3.5f, 0.2f), paneLayer);
 		});
 		Shoot(KeyCode.Mouse1);
 		Assert.Equal(placed, (bool)pc.portal1);
@@ -200,17 +202,26 @@ public class PortalTests : Chamber
 	[Fact]
 	public void PortalOnSideCentresThePortalWhereItsHandlerPoints()
 	{
+		PortalOnSide side = null;
 		Level(() =>
 		{
 			var handler = new GameObject("Handler");
 			handler.transform.position = new Vector3(2, 2, 4);
 			handler.transform.rotation = Quaternion.Euler(90, 0, 0);
-			var side = walls[5].AddComponent<PortalOnSide>();
+			side = walls[5].AddComponent<PortalOnSide>();
 			side.Handler = handler.transform;
 			side.isCentered = true;
 		});
 		Shoot(KeyCode.Mouse1);
 		Near(new Vector3(2, 2, 5), pc.portal1.transform.position);
+		// Switched off, moved, then on again: it centres at the new spot.
+		side.isCentered = false;
+		side.Handler.position = new Vector3(-2, 2, 4);
+		Engine.Frames(1);
+		side.isCentered = true;
+		Engine.Frames(1);
+		Shoot(KeyCode.Mouse1);
+		Near(new Vector3(-2, 2, 5), pc.portal1.transform.position);
 	}
 
 	[Fact]
